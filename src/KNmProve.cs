@@ -100,9 +100,9 @@ namespace KNmProveBD
             }
             catch (System.TimeoutException ex)
             {
-                InicializaServer();
-                object objetoRetorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return objetoRetorno == null ? System.DBNull.Value : objetoRetorno;
+                // The server may already have applied the delta, so a timeout is not retried. The
+                // caller gets the inactivity text and has to log in again.
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
 
             catch (Exception ex)
@@ -195,8 +195,8 @@ namespace KNmProveBD
             }
             catch (System.TimeoutException ex)
             {
-                // Unlike AS_ApplyUpdates, AS_GetRecords and EjecutarSQL, a timeout here is not
-                // retried. The caller gets the inactivity text and has to log in again.
+                // Unlike AS_GetRecords, a timeout here is not retried. The caller gets the
+                // inactivity text and has to log in again.
                 throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
@@ -318,12 +318,14 @@ namespace KNmProveBD
 
         /// <summary>
         /// The address values are stored so that InicializaServer can rebuild the channel after a
-        /// drop. Each call replaces com with a channel from a new wrapper.
+        /// drop. Each call releases the previous channel and replaces com with a channel from a
+        /// new wrapper.
         /// </summary>
         public  void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            Dispose();
             
             KactusDiscovery.ServiceWrapper<ServiceReference.IKNmProveWCF> proxy = 
                 new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmProveWCF>(valueA, valueB);
@@ -342,13 +344,25 @@ namespace KNmProveBD
             if (com != null)
             {
                 // A faulted WCF channel throws if Close is called, so it is aborted instead. A
-                // channel in any other state gets an orderly Close.
+                // channel in any other state gets an orderly Close, and is aborted when that Close
+                // fails because the connection was lost.
                 if (((IClientChannel)com).State == CommunicationState.Faulted)
                 {
                     ((IClientChannel)com).Abort();
                 }
                 else
-                    ((ICommunicationObject)((IClientChannel)com)).Close();
+                    try
+                    {
+                        ((ICommunicationObject)((IClientChannel)com)).Close();
+                    }
+                    catch (System.ServiceModel.CommunicationException)
+                    {
+                        ((IClientChannel)com).Abort();
+                    }
+                    catch (System.TimeoutException)
+                    {
+                        ((IClientChannel)com).Abort();
+                    }
             }
         }
 
@@ -601,12 +615,8 @@ namespace KNmProveBD
             }
             catch (System.TimeoutException ex)
             {
-                InicializaServer();
-                Object[] param0 = (object[])pDataIN;
-                Object[] param1;
-                int returnVal = com.EjecutarSQL(param0, out param1, out pStError);
-                pDataOUT = param1;
-                return returnVal;
+                // The server may already have run the statement, so a timeout is not retried.
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (System.Exception ex)
             {

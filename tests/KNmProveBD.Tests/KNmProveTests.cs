@@ -170,14 +170,23 @@ namespace KNmProveBD.Tests
             int cuenta;
             object owner = "o";
             object parametros = "p";
-            Caer();
-            Assert.Equal(0, proxy.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
-            Caer();
             proxy.AS_ApplyUpdates("reintento", "delta", 0, out cuenta, ref owner);
             Caer();
             Assert.Equal("delta", proxy.AS_GetRecords("reintento", -1, out cuenta, 0, "", ref parametros, ref owner));
+            // Under Mono a lost connection shows as a timeout, after which the server may already
+            // have run the call: SQL and updates are not sent again.
             Caer();
-            COMException ex = Assert.Throws<COMException>(() => proxy.AS_GetProviderNames());
+            COMException ex = Assert.Throws<COMException>(() => proxy.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
+            Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
+            proxy.Set_Appserver("127.0.0.1", Puerto.ToString());
+            Login("ana", out error);
+            Caer();
+            ex = Assert.Throws<COMException>(() => proxy.AS_ApplyUpdates("reintento", "otro", 0, out cuenta, ref owner));
+            Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
+            proxy.Set_Appserver("127.0.0.1", Puerto.ToString());
+            Login("ana", out error);
+            Caer();
+            ex = Assert.Throws<COMException>(() => proxy.AS_GetProviderNames());
             Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
             proxy.Set_Appserver("127.0.0.1", Puerto.ToString());
             Login("ana", out error);
@@ -192,8 +201,10 @@ namespace KNmProveBD.Tests
             string error;
             Login("", out error);
             Caer();
-            object datos;
-            COMException ex = Assert.Throws<COMException>(() => proxy.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
+            int registros;
+            object owner = "o";
+            object parametros = "p";
+            COMException ex = Assert.Throws<COMException>(() => proxy.AS_GetRecords("sinDatos", -1, out registros, 0, "", ref parametros, ref owner));
             Assert.Equal("Usuario requerido", ex.Message);
         }
     }
