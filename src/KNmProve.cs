@@ -351,6 +351,7 @@ namespace KNmProveBD
                     ((IClientChannel)com).Abort();
                 }
                 else
+                {
                     try
                     {
                         ((ICommunicationObject)((IClientChannel)com)).Close();
@@ -363,6 +364,7 @@ namespace KNmProveBD
                     {
                         ((IClientChannel)com).Abort();
                     }
+                }
             }
         }
 
