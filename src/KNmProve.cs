@@ -461,9 +461,9 @@ namespace KNmProveBD
             {
                 return com.BuscarFechaServidor();
             }
-            catch (System.ServiceModel.FaultException M)
+            catch (System.ServiceModel.FaultException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(M.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
@@ -489,9 +489,9 @@ namespace KNmProveBD
             {
                 com.ActualizarSalidas(pStCodProg);
             }
-            catch (System.ServiceModel.FaultException M)
+            catch (System.ServiceModel.FaultException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(M.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
@@ -517,9 +517,9 @@ namespace KNmProveBD
                 com.BuscarPathProgramaArreglo(param0, pStParams, pStTipUsua, pStCodUsua, out param1);
                 pDataOUT = param1;
             }
-            catch (System.ServiceModel.FaultException M)
+            catch (System.ServiceModel.FaultException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(M.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
@@ -543,9 +543,9 @@ namespace KNmProveBD
                 Object[] param0 = (object[])pDataIN;
                 return com.GenerarRMT(param0);
             }
-            catch (System.ServiceModel.FaultException M)
+            catch (System.ServiceModel.FaultException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(M.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
@@ -569,9 +569,9 @@ namespace KNmProveBD
                 Object[] param0 = (object[])pDataIN;
                 com.AsignaEmpresa(param0);
             }
-            catch (System.ServiceModel.FaultException M)
+            catch (System.ServiceModel.FaultException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(M.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
@@ -599,9 +599,9 @@ namespace KNmProveBD
                 return returnVal;
 
             }
-            catch (System.ServiceModel.FaultException M)
+            catch (System.ServiceModel.FaultException ex)
             {
-                throw new System.Runtime.InteropServices.COMException(M.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
