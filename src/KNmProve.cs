@@ -245,8 +245,7 @@ namespace KNmProveBD
             catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                object objetoRetorno = com.AS_GetParams(ProviderName, ref OwnerData);
-                return objetoRetorno;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
                 
 
             }
@@ -327,10 +326,7 @@ namespace KNmProveBD
             g_valueB = valueB;
             Dispose();
             
-            KactusDiscovery.ServiceWrapper<ServiceReference.IKNmProveWCF> proxy = 
-                new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmProveWCF>(valueA, valueB);
-                    
-            com = proxy.Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmProveWCF>(valueA, valueB).Channel;
 
         }
 
@@ -354,7 +350,7 @@ namespace KNmProveBD
                 {
                     try
                     {
-                        ((ICommunicationObject)((IClientChannel)com)).Close();
+                        ((IClientChannel)com).Close();
                     }
                     catch (System.ServiceModel.CommunicationException)
                     {
