@@ -53,8 +53,8 @@ namespace KNmProveBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_direccion;
+        private string g_puerto;
 
         /// <summary>
         /// Rebuilds the channel from the address values last given to Set_Appserver, then replays
@@ -65,7 +65,7 @@ namespace KNmProveBD
         private void InicializaServer()
         {
             // cambia de direccion o puerto si se perdio la conexion
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_direccion, g_puerto);
             // A login result of 1 is taken as failure and raised to the COM caller. A result of 0
             // from a further communication failure or timeout inside ProgramLogin is not raised
             // here, so the retry that follows goes ahead on the new channel.
@@ -322,8 +322,8 @@ namespace KNmProveBD
         /// </summary>
         public  void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_direccion = valueA;
+            g_puerto = valueB;
             Dispose();
             
             com = new ServiceWrapper<ServiceReference.IKNmProveWCF>(valueA, valueB).Channel;
